@@ -1,0 +1,10 @@
+using System;
+
+namespace DallaRex.SecurityInterfaceLegacy.Desktop
+{
+    class AssemblyInfoAttribute : Attribute
+    {
+        public AssemblyInfoAttribute(string str)
+        { }
+    }
+}

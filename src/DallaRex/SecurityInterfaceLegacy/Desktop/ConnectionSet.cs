@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+
+namespace DallaRex.SecurityInterfaceLegacy.Desktop
+{
+    internal sealed class ConnectionSet
+    {
+        internal static readonly byte[] reason;
+
+        static ConnectionSet()
+        {
+            if (reason is null)
+            {
+                string resourceName = "Um95YWxEb2N1bWVudC5TZWN1cml0eUludGVyZmFjZUxlZ2FjeS5EZXNrdG9wJA==";
+                byte[] bytes = Convert.FromBase64String(resourceName);
+                resourceName = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
+
+                reason = CommandSerializer.IncreaseReference(97L, resourceStream);
+            }
+        }
+
+        public ConnectionSet()
+        {
+        }
+
+        /// <summary>
+        /// Uses the same length prefix as AssemblyList: one, two or four bytes, chosen by the top
+        /// two bits of the first byte.
+        /// </summary>
+        internal static string IncreaseReference(int offset)
+        {
+            int length = 0;
+            if ((ConnectionSet.reason[offset] & 0x80) == 0)
+            {
+                length = ConnectionSet.reason[offset];
+                offset += 1;
+            }
+            else if ((ConnectionSet.reason[offset] & 0x40) == 0)
+            {
+                length = (ConnectionSet.reason[offset] & ~0x80) << 8;
+                length |= ConnectionSet.reason[offset + 1];
+                offset += 2;
+            }
+            else
+            {
+                length = (ConnectionSet.reason[offset] & ~0xC0) << 24;
+                length |= ConnectionSet.reason[offset + 1] << 16;
+                length |= ConnectionSet.reason[offset + 2] << 8;
+                length |= ConnectionSet.reason[offset + 3];
+                offset += 4;
+            }
+
+            // A zero length gives the empty string without decoding.
+            if (length < 1)
+            {
+                return string.Empty;
+            }
+
+            // The length counts bytes, not characters. UTF-16 needs two bytes per character here,
+            // so length 10 gives five characters.
+            string text = Encoding.Unicode.GetString(ConnectionSet.reason, offset, length);
+            // Interning returns one shared instance for equal text across repeated lookups.
+            return string.Intern(text);
+        }
+    }
+}

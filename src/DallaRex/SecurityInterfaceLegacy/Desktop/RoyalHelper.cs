@@ -1,0 +1,235 @@
+namespace DallaRex.SecurityInterfaceLegacy.Desktop
+{
+    using System;
+    using System.CodeDom.Compiler;
+    using System.IO;
+    using System.IO.Compression;
+    using System.Net;
+    using System.Reflection;
+
+    internal sealed class ServerEditor
+    {
+        internal static string Text1279 = ConnectionSet.IncreaseReference(1279);
+        internal static string Text1411 = ConnectionSet.IncreaseReference(1411);
+        internal static string Text1480 = ConnectionSet.IncreaseReference(1480);
+        internal static string Text1762 = ConnectionSet.IncreaseReference(1762);
+        internal static string Text1793 = ConnectionSet.IncreaseReference(1793);
+        internal static string Text1852 = ConnectionSet.IncreaseReference(1852);
+        internal static string Text1923 = ConnectionSet.IncreaseReference(1923);
+        internal static string Text544 = ConnectionSet.IncreaseReference(544);
+        internal static string Text1936 = ConnectionSet.IncreaseReference(1936);
+        internal static string Text1947 = ConnectionSet.IncreaseReference(1947);
+        internal static string Text2010 = ConnectionSet.IncreaseReference(2010);
+        internal static string Text2083 = ConnectionSet.IncreaseReference(2083);
+        internal static string Text2092 = ConnectionSet.IncreaseReference(2092);
+        internal static string Text2153 = ConnectionSet.IncreaseReference(2153);
+    }
+
+    internal sealed class QueueToken
+    {
+        private static readonly Assembly loadedAssembly;
+
+        static QueueToken()
+        {
+            PluginScope.IncreaseReference(DomainService.IncreaseReference(), new ResolveEventHandler(ResolveResource));
+            ConditionCollection.IncreaseReference(DomainService.IncreaseReference(), new ResolveEventHandler(ResolveAssembly));
+
+            Assembly asm = DriveOptions.IncreaseReference();
+            string resName = GetResourceName(asm);
+            loadedAssembly = DockingPaneConverter.IncreaseReference(resName);
+        }
+
+        internal static void EnsureInitialized()
+        {
+            // All we're doing here is activating the static constructor
+            try
+            {
+            }
+            catch (Exception ex)
+            {
+                ClientHelper.ExitToolbox(ex);
+                throw;
+            }
+        }
+
+        private static Assembly ResolveAssembly(object sender, ResolveEventArgs args)
+        {
+            Assembly assemblyFromRes = DriveOptions.IncreaseReference();
+            string resName = GetResourceName(assemblyFromRes);
+            if (PartitionContext.IncreaseReference(VectorService.IncreaseReference(args), resName))
+            {
+                //
+                // We read the precompiled library assembly from our embedded resource
+                // 
+                Stream resStream = ContextToken.IncreaseReference(assemblyFromRes, resName);
+                byte[] precompiledLib = CommandSerializer.IncreaseReference(97, resStream);
+                return ComponentEditor.IncreaseReference(precompiledLib);
+            }
+            return DialogManager.reason;
+        }
+
+        private static string GetResourceName(Assembly assembly)
+        {
+            string resourceName = ClientEventArgs.IncreaseReference(assembly);
+            int workers = ProcessLoader.IncreaseReference(resourceName, ',');
+            if (workers >= 0)
+            {
+                resourceName = ContextService.IncreaseReference(resourceName, 0, workers);
+            }
+            return ConditionTable.IncreaseReference(resourceName, '&');
+        }
+
+        private static Assembly ResolveResource(object sender, ResolveEventArgs args)
+        {
+            if ((object)QueueToken.loadedAssembly != null)
+            {
+
+                string[] manifestResNames = PartitionTable.IncreaseReference(QueueToken.loadedAssembly);
+
+                for (int i = 0; i < (int)PageFactory.IncreaseReference(manifestResNames); i++) // Loop through all the manifest resource names
+                {
+                    string manifestResName = manifestResNames[i];
+                    if (Pciture.IncreaseReference(manifestResName, VectorService.IncreaseReference(args)))
+                    {
+                        return QueueToken.loadedAssembly;
+                    }
+                }
+                return DialogManager.reason;
+
+            }
+
+            return QueueToken.loadedAssembly;
+        }
+    }
+
+    internal sealed class DriveEditor : EventArgs
+    {
+        internal bool success;
+        internal bool cancel;
+        internal bool handled;
+        internal Exception error;
+        internal static bool globalOption1;
+        internal static bool globalOption2;
+        public string Text1;
+        public string Text2;
+        public string Text3;
+        static DriveEditor()
+        {
+            globalOption1 = AssemblyList.IncreaseReference(964) != 0;
+            globalOption2 = AssemblyList.IncreaseReference(968) != 0;
+        }
+        public bool Success
+        {
+            get { return success; }
+        }
+
+        public bool Cancel
+        {
+            get { return cancel; }
+            set { cancel = value; }
+        }
+
+        public bool Handled
+        {
+            get { return handled; }
+            set { handled = value; }
+        }
+
+        public Exception Error
+        {
+            get { return error; }
+        }
+
+        public bool GlobalOption1
+        {
+            get { return globalOption1; }
+            set { globalOption1 = value; }
+        }
+
+        public bool GlobalOption2
+        {
+            get { return globalOption2; }
+            set { globalOption2 = value; }
+        }
+    }
+
+    internal sealed class AssemblyScope : EventArgs
+    {
+        internal HttpWebRequest request;
+        internal Exception error;
+        internal AssemblyScope(HttpWebRequest request, Exception ex)
+        {
+            this.request = request;
+            error = ex;
+        }
+        public HttpWebRequest Request
+        {
+            get { return request; }
+        }
+        public Exception Error
+        {
+            get { return error; }
+        }
+    }
+    internal sealed class PartitionHelper : EventArgs
+    {
+        internal bool result;
+        internal Exception error;
+        public PartitionHelper(bool result, Exception ex)
+        {
+            this.result = result;
+            error = ex;
+        }
+        public bool Result
+        {
+            get { return result; }
+        }
+        public Exception Error
+        {
+            get { return error; }
+        }
+    }
+    internal sealed class DriveStream : EventArgs
+    {
+        internal System.Collections.Generic.Dictionary<string, string> values;
+        internal Exception error;
+        internal DriveStream(System.Collections.Generic.Dictionary<string, string> values, Exception ex)
+        {
+            this.values = values;
+            error = ex;
+        }
+        public System.Collections.Generic.Dictionary<string, string> Values
+        {
+            get { return values; }
+        }
+        public Exception Error
+        {
+            get { return error; }
+        }
+    }
+    internal sealed class MenuSettings : EventArgs
+    {
+        internal System.Diagnostics.Process process;
+        internal Exception error;
+        internal bool enabled;
+        internal MenuSettings(System.Diagnostics.Process process, Exception ex)
+        {
+            enabled = AssemblyList.IncreaseReference(972) != 0;
+            this.process = process;
+            error = ex;
+        }
+        public System.Diagnostics.Process Process
+        {
+            get { return process; }
+        }
+        public Exception Error
+        {
+            get { return error; }
+        }
+        public bool Enabled
+        {
+            get { return enabled; }
+            set { enabled = value; }
+        }
+    }
+}
