@@ -18,7 +18,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         {
             if (reason == null)
             {
-                string resourceName = "Um95YWxEb2N1bWVudC5TZWN1cml0eUludGVyZmFjZUxlZ2FjeS5EZXNrdG9wJQ==";
+                string resourceName = "RGFsbGFSZXguU2VjdXJpdHlJbnRlcmZhY2VMZWdhY3kuRGVza3RvcC5Bc3NlbWJseUxpc3Q=";
                 byte[] bytes = System.Convert.FromBase64String(resourceName);
                 resourceName = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
                 // The resource name is kept Base64-encoded and decoded to UTF-8 text just before

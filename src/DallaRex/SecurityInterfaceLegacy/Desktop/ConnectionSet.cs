@@ -13,7 +13,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         {
             if (reason is null)
             {
-                string resourceName = "Um95YWxEb2N1bWVudC5TZWN1cml0eUludGVyZmFjZUxlZ2FjeS5EZXNrdG9wJA==";
+                string resourceName = "RGFsbGFSZXguU2VjdXJpdHlJbnRlcmZhY2VMZWdhY3kuRGVza3RvcC5Db25uZWN0aW9uU2V0";
                 byte[] bytes = Convert.FromBase64String(resourceName);
                 resourceName = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
                 Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
