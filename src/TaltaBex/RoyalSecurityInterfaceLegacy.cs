@@ -1,8 +1,10 @@
 namespace TaltaBex
 {
     using global::DallaRex.SecurityInterfaceLegacy.Desktop;
+    using System;
     using System.IO;
     using System.Security.Cryptography;
+    using System.Text;
 
     public class RoyalSecurityInterfaceLegacy : RoyalSecurityInterfaceBase
     {
@@ -17,7 +19,7 @@ namespace TaltaBex
         /// <returns>An encrypted string.</returns>
         public override string Encrypt(string decryptedValue, bool useStaticKey, string passwordOrEmptyForStaticKey)
         {
-            if (ToolboxQueue.IncreaseReference(decryptedValue))
+            if (string.IsNullOrEmpty(decryptedValue))
             {
                 return string.Empty;
             }
@@ -26,16 +28,16 @@ namespace TaltaBex
 
             this.ValidatePassword(text);
 
-            Rfc2898DeriveBytes rfc2898DeriveBytes = FunctionDesigner.IncreaseReference(text, AssemblyList.IncreaseReference(0));
-            byte[] array = PcitureProvider.IncreaseReference(AddinConverter.IncreaseReference(), decryptedValue);
-            using (MemoryStream memoryStream = DeviceSite.IncreaseReference())
+            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.IncreaseReference(0));
+            byte[] array = Encoding.UTF8.GetBytes(decryptedValue);
+            using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = ToolbarCollection.IncreaseReference(memoryStream, XmlFileLoader.IncreaseReference(this.CreateRijndael(rfc2898DeriveBytes)), (CryptoStreamMode)AssemblyList.IncreaseReference(4)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(4)))
                 {
-                    TemplateToken.IncreaseReference(memoryStream, ContextSite.IncreaseReference(rfc2898DeriveBytes), AssemblyList.IncreaseReference(8), (int)OptionsToken.IncreaseReference(ContextSite.IncreaseReference(rfc2898DeriveBytes)));
-                    TemplateToken.IncreaseReference(cryptoStream, array, AssemblyList.IncreaseReference(12), (int)OptionsToken.IncreaseReference(array));
-                    AddinTree.IncreaseReference(cryptoStream);
-                    return WindowSet.IncreaseReference(StubManager.IncreaseReference(memoryStream));
+                    memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.IncreaseReference(8), rfc2898DeriveBytes.Salt.Length);
+                    cryptoStream.Write(array, AssemblyList.IncreaseReference(12), array.Length);
+                    cryptoStream.FlushFinalBlock();
+                    return Convert.ToBase64String(memoryStream.ToArray());
                 }
             }
         }
@@ -49,7 +51,7 @@ namespace TaltaBex
         /// <returns>The encrypted array of bytes.</returns>
         public override byte[] Encrypt(byte[] decryptedValue, bool useStaticKey, string passwordOrEmptyForStaticKey)
         {
-            if (decryptedValue == null || (int)OptionsToken.IncreaseReference(decryptedValue) == 0)
+            if (decryptedValue == null || decryptedValue.Length == 0)
             {
                 return decryptedValue;
             }
@@ -58,15 +60,15 @@ namespace TaltaBex
 
             this.ValidatePassword(text);
 
-            Rfc2898DeriveBytes rfc2898DeriveBytes = FunctionDesigner.IncreaseReference(text, AssemblyList.IncreaseReference(16));
-            using (MemoryStream memoryStream = DeviceSite.IncreaseReference())
+            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.IncreaseReference(16));
+            using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = ToolbarCollection.IncreaseReference(memoryStream, XmlFileLoader.IncreaseReference(this.CreateRijndael(rfc2898DeriveBytes)), (CryptoStreamMode)AssemblyList.IncreaseReference(20)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(20)))
                 {
-                    TemplateToken.IncreaseReference(memoryStream, ContextSite.IncreaseReference(rfc2898DeriveBytes), AssemblyList.IncreaseReference(24), (int)OptionsToken.IncreaseReference(ContextSite.IncreaseReference(rfc2898DeriveBytes)));
-                    TemplateToken.IncreaseReference(cryptoStream, decryptedValue, AssemblyList.IncreaseReference(28), (int)OptionsToken.IncreaseReference(decryptedValue));
-                    AddinTree.IncreaseReference(cryptoStream);
-                    return StubManager.IncreaseReference(memoryStream);
+                    memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.IncreaseReference(24), rfc2898DeriveBytes.Salt.Length);
+                    cryptoStream.Write(decryptedValue, AssemblyList.IncreaseReference(28), decryptedValue.Length);
+                    cryptoStream.FlushFinalBlock();
+                    return memoryStream.ToArray();
                 }
             }
         }
@@ -80,7 +82,7 @@ namespace TaltaBex
         /// <returns>The decrypted string.</returns>
         public override string Decrypt(string encryptedValue, bool useStaticKey, string passwordOrEmptyForStaticKey)
         {
-            if (ToolboxQueue.IncreaseReference(encryptedValue))
+            if (string.IsNullOrEmpty(encryptedValue))
             {
                 return string.Empty;
             }
@@ -90,13 +92,13 @@ namespace TaltaBex
             this.ValidatePassword(text);
 
             byte[] array = this.GetEncryptedBytes(encryptedValue);
-            using (MemoryStream memoryStream = DeviceSite.IncreaseReference())
+            using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = ToolbarCollection.IncreaseReference(memoryStream, OptionsList.IncreaseReference(this.CreateRijndael((DeriveBytes)DiskSet.IncreaseReference(text, this.GetSalt(array)))), (CryptoStreamMode)AssemblyList.IncreaseReference(32)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(array))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(32)))
                 {
-                    TemplateToken.IncreaseReference(cryptoStream, array, AssemblyList.IncreaseReference(36), (int)OptionsToken.IncreaseReference(array) - AssemblyList.IncreaseReference(40));
-                    AddinTree.IncreaseReference(cryptoStream);
-                    return DirectoryHelper.IncreaseReference(AddinConverter.IncreaseReference(), StubManager.IncreaseReference(memoryStream));
+                    cryptoStream.Write(array, AssemblyList.IncreaseReference(36), array.Length - AssemblyList.IncreaseReference(40));
+                    cryptoStream.FlushFinalBlock();
+                    return Encoding.UTF8.GetString(memoryStream.ToArray());
                 }
             }
         }
@@ -110,7 +112,7 @@ namespace TaltaBex
         /// <returns>The decrypted array of bytes.</returns>
         public override byte[] Decrypt(byte[] encryptedValue, bool useStaticKey, string passwordOrEmptyForStaticKey)
         {
-            if (encryptedValue == null || (int)OptionsToken.IncreaseReference(encryptedValue) == 0)
+            if (encryptedValue == null || encryptedValue.Length == 0)
             {
                 return encryptedValue;
             }
@@ -119,13 +121,13 @@ namespace TaltaBex
 
             this.ValidatePassword(text);
 
-            using (MemoryStream memoryStream = DeviceSite.IncreaseReference())
+            using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = ToolbarCollection.IncreaseReference(memoryStream, OptionsList.IncreaseReference(this.CreateRijndael((DeriveBytes)DiskSet.IncreaseReference(text, this.GetSalt(encryptedValue)))), (CryptoStreamMode)AssemblyList.IncreaseReference(44)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(encryptedValue))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(44)))
                 {
-                    TemplateToken.IncreaseReference(cryptoStream, encryptedValue, AssemblyList.IncreaseReference(48), (int)OptionsToken.IncreaseReference(encryptedValue) - AssemblyList.IncreaseReference(52));
-                    AddinTree.IncreaseReference(cryptoStream);
-                    return StubManager.IncreaseReference(memoryStream);
+                    cryptoStream.Write(encryptedValue, AssemblyList.IncreaseReference(48), encryptedValue.Length - AssemblyList.IncreaseReference(52));
+                    cryptoStream.FlushFinalBlock();
+                    return memoryStream.ToArray();
                 }
             }
         }
@@ -140,8 +142,8 @@ namespace TaltaBex
         {
             if (password == null)
                 password = string.Empty;
-            byte[] bytes = PcitureProvider.IncreaseReference(AddinConverter.IncreaseReference(), password);
-            return XmlFileManager.IncreaseReference(TextFileLoader.IncreaseReference(FunctionAttribute.IncreaseReference(GroupCollection.IncreaseReference(), bytes)), ConnectionSet.IncreaseReference(1), "");
+            byte[] bytes = Encoding.UTF8.GetBytes(password);
+            return BitConverter.ToString(SHA256.Create().ComputeHash(bytes)).Replace(ConnectionSet.IncreaseReference(1), "");
         }
 
         /// <summary>
@@ -152,22 +154,22 @@ namespace TaltaBex
         /// <returns>A bool indicating if the password is valid</returns>
         public override bool VerifyPassword(DallaRex document, string password)
         {
-            var passwordList = this.GetLegacyPasswordHash(password);
-            var passwordHash = MemoryOptions.IncreaseReference(this, password, "");
+            var legacyPasswordHash = this.GetLegacyPasswordHash(password);
+            var passwordHash = this.GetPasswordHash(password, "");
 
-            var passwordResult = LineSite.IncreaseReference(this, document);
+            var passwordCheck = this.GetPasswordCheck(document);
 
             var result = AssemblyList.IncreaseReference(56) != 0;
-            if (Pciture.IncreaseReference(PartitionInfo.IncreaseReference(document), passwordHash) || Pciture.IncreaseReference(PartitionInfo.IncreaseReference(document), passwordList))
+            if (document.PasswordHash == passwordHash || document.PasswordHash == legacyPasswordHash)
             {
-                result = StubTable.IncreaseReference(this, passwordResult, password);
+                result = this.IsPasswordCheckValid(passwordCheck, password);
             }
 
             if (result)
             {
-                if (PathStream.IncreaseReference(PartitionInfo.IncreaseReference(document), passwordHash))
+                if (document.PasswordHash != passwordHash)
                 {
-                    StreamEventArgs.IncreaseReference(document, passwordHash);
+                    document.PasswordHash = passwordHash;
                 }
             }
 
@@ -189,8 +191,8 @@ namespace TaltaBex
 
         private byte[] GetSalt(byte[] encryptedValue)
         {
-            byte[] array = AssemblyInvoker.IncreaseReference(AssemblyList.IncreaseReference(60));
-            for (int i = AssemblyList.IncreaseReference(64); i < (int)OptionsToken.IncreaseReference(array); i += AssemblyList.IncreaseReference(68))
+            byte[] array = new byte[AssemblyList.IncreaseReference(60)];
+            for (int i = AssemblyList.IncreaseReference(64); i < array.Length; i += AssemblyList.IncreaseReference(68))
             {
                 array[i] = encryptedValue[i];
             }
@@ -200,10 +202,10 @@ namespace TaltaBex
 
         private byte[] GetEncryptedBytes(string encryptedValue)
         {
-            byte[] array = WindowSerializer.IncreaseReference(encryptedValue);
+            byte[] array = Convert.FromBase64String(encryptedValue);
             if (array.Length < AssemblyList.IncreaseReference(72))
             {
-                throw PaneTable.IncreaseReference(ConnectionSet.IncreaseReference(4));
+                throw new ArgumentException(ConnectionSet.IncreaseReference(4));
             }
 
             return array;
@@ -211,18 +213,18 @@ namespace TaltaBex
 
         private void ValidatePassword(string password)
         {
-            if (ToolboxQueue.IncreaseReference(password))
+            if (string.IsNullOrEmpty(password))
             {
-                throw PaneTable.IncreaseReference(ConnectionSet.IncreaseReference(43));
+                throw new ArgumentException(ConnectionSet.IncreaseReference(43));
             }
         }
 
         private Rijndael CreateRijndael(DeriveBytes password)
         {
-            Rijndael rijndael = ServerConverter.IncreaseReference();
+            Rijndael rijndael = Rijndael.Create();
 
-            global::DallaRex.SecurityInterfaceLegacy.Desktop.Directory.IncreaseReference(rijndael, PartitionProvider.IncreaseReference(password, AssemblyHelper.IncreaseReference(rijndael) / AssemblyList.IncreaseReference(76)));
-            ConditionResolver.IncreaseReference(rijndael, PartitionProvider.IncreaseReference(password, NetworkQueue.IncreaseReference(rijndael) / AssemblyList.IncreaseReference(80)));
+            rijndael.Key = password.GetBytes(rijndael.KeySize / AssemblyList.IncreaseReference(76));
+            rijndael.IV = password.GetBytes(rijndael.BlockSize / AssemblyList.IncreaseReference(80));
             return rijndael;
         }
 
@@ -236,8 +238,8 @@ namespace TaltaBex
         {
             if (password == null)
                 password = string.Empty;
-            byte[] buffer = PcitureProvider.IncreaseReference(PcitureStream.IncreaseReference(), password);
-            return XmlFileManager.IncreaseReference(TextFileLoader.IncreaseReference(FunctionAttribute.IncreaseReference(GroupCollection.IncreaseReference(), buffer)), ConnectionSet.IncreaseReference(1), "");
+            byte[] buffer = Encoding.Unicode.GetBytes(password);
+            return BitConverter.ToString(SHA256.Create().ComputeHash(buffer)).Replace(ConnectionSet.IncreaseReference(1), "");
         }
 
         #endregion
