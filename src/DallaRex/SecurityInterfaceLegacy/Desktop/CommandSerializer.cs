@@ -7,6 +7,7 @@ using System.IO.Compression;
 using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
+using System.Threading;
 #endregion
 
 namespace DallaRex.SecurityInterfaceLegacy.Desktop
@@ -27,13 +28,13 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
         static CommandSerializer()
         {
-            decryptedStream = SymbolService.reason;
-            decompressedStream = SymbolService.reason;
+            decryptedStream = null;
+            decompressedStream = null;
             decryptedInitialCapacity = int.MaxValue;
             decompressedInitialCapacity = int.MinValue;
-            decryptedStream = FormToken.IncreaseReference(0);
-            decompressedStream = FormToken.IncreaseReference(0);
-            syncRoot = ContextSet.IncreaseReference();
+            decryptedStream = new MemoryStream(0);
+            decompressedStream = new MemoryStream(0);
+            syncRoot = new object();
         }
 
         public CommandSerializer()
@@ -54,7 +55,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
             try
             {
-                PaneLoader.IncreaseReference(lockObject = CommandSerializer.syncRoot);
+                Monitor.Enter(lockObject = CommandSerializer.syncRoot);
 
                 try
                 {
@@ -62,7 +63,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                 }
                 finally
                 {
-                    ProjectToken.IncreaseReference(lockObject);
+                    Monitor.Exit(lockObject);
                 }
                 return result;
             }
@@ -120,28 +121,28 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             try
             {
                 dataStream = stream;
-                resultStream = SymbolService.reason;
+                resultStream = null;
                 for (headerIndex = 1; headerIndex < 4; headerIndex++)
-                    MemoryFactory.IncreaseReference(stream);
+                    stream.ReadByte();
 
-                flags = (ushort)MemoryFactory.IncreaseReference(stream);
+                flags = (ushort)stream.ReadByte();
                 flags = (ushort)~flags;
 
                 if ((flags & 2) != 0)
                 {
-                    cryptoAlg = DomainSet.IncreaseReference();
+                    cryptoAlg = new DESCryptoServiceProvider();
 
                     // The key is stored in the data.
-                    cryptoKey = AssemblyInvoker.IncreaseReference(8);
-                    PageInvoker.IncreaseReference(stream, cryptoKey, 0, 8);
-                    Directory.IncreaseReference(cryptoAlg, cryptoKey);
+                    cryptoKey = new byte[8];
+                    stream.Read(cryptoKey, 0, 8);
+                    cryptoAlg.Key = cryptoKey;
 
                     // The initialization vector is stored in the data as well.
-                    publicKeyToken = AssemblyInvoker.IncreaseReference(8);
-                    PageInvoker.IncreaseReference(stream, publicKeyToken, 0, 8);
+                    publicKeyToken = new byte[8];
+                    stream.Read(publicKeyToken, 0, 8);
                     full = true;
                     source = publicKeyToken;
-                    for (i = 0; i < (int)OptionsToken.IncreaseReference(source); i++)
+                    for (i = 0; i < source.Length; i++)
                     {
                         currentCode = source[i];
                         if (currentCode != 0)
@@ -152,37 +153,36 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                     if (full)
                     {
                         // An empty vector falls back to the assembly's public key token.
-                        publicKeyToken = CommandSerializer.GetPublicKeyToken(DriveOptions.IncreaseReference());
+                        publicKeyToken = CommandSerializer.GetPublicKeyToken(Assembly.GetExecutingAssembly());
                     }
-                    ConditionResolver.IncreaseReference(cryptoAlg, publicKeyToken);
+                    cryptoAlg.IV = publicKeyToken;
 
                     if (CommandSerializer.decryptedStream == null)
                     {
                         if (CommandSerializer.decryptedInitialCapacity == int.MaxValue)
-                            GroupSet.IncreaseReference(CommandSerializer.decryptedStream, (int)PcitureToken.IncreaseReference(stream));
+                            CommandSerializer.decryptedStream.Capacity = (int)stream.Length;
                         else
-                            GroupSet.IncreaseReference(CommandSerializer.decryptedStream, CommandSerializer.decryptedInitialCapacity);
+                            CommandSerializer.decryptedStream.Capacity = CommandSerializer.decryptedInitialCapacity;
                     }
-                    PaneToken.IncreaseReference(CommandSerializer.decryptedStream, 0L);
-                    cryptoTransform = OptionsList.IncreaseReference(cryptoAlg);
-                    CI = FormSettings.IncreaseReference(cryptoTransform);
-                    BookmarkService.IncreaseReference(cryptoTransform);
-                    buffer = AssemblyInvoker.IncreaseReference(BookmarkService.IncreaseReference(cryptoTransform));
-                    deflateBytes = AssemblyInvoker.IncreaseReference(FormSettings.IncreaseReference(cryptoTransform));
+                    CommandSerializer.decryptedStream.Position = 0L;
+                    cryptoTransform = cryptoAlg.CreateDecryptor();
+                    CI = cryptoTransform.InputBlockSize;
+                    buffer = new byte[cryptoTransform.OutputBlockSize];
+                    deflateBytes = new byte[cryptoTransform.InputBlockSize];
 
-                    for (range = (int)PackageResolver.IncreaseReference(stream); (range + CI) < PcitureToken.IncreaseReference(stream); range += CI)
+                    for (range = (int)stream.Position; (range + CI) < stream.Length; range += CI)
                     {
-                        PageInvoker.IncreaseReference(stream, deflateBytes, 0, CI);
-                        bytesRead = StoreEventArgs.IncreaseReference(cryptoTransform, deflateBytes, 0, CI, buffer, 0);
-                        TemplateToken.IncreaseReference(CommandSerializer.decryptedStream, buffer, 0, bytesRead);
+                        stream.Read(deflateBytes, 0, CI);
+                        bytesRead = cryptoTransform.TransformBlock(deflateBytes, 0, CI, buffer, 0);
+                        CommandSerializer.decryptedStream.Write(buffer, 0, bytesRead);
                     }
-                    PageInvoker.IncreaseReference(stream, deflateBytes, 0, (int)(PcitureToken.IncreaseReference(stream) - range));
-                    output = ActivityToken.IncreaseReference(cryptoTransform, deflateBytes, 0, (int)(PcitureToken.IncreaseReference(stream) - range));
-                    TemplateToken.IncreaseReference(CommandSerializer.decryptedStream, output, 0, (int)OptionsToken.IncreaseReference(output));
+                    stream.Read(deflateBytes, 0, (int)(stream.Length - range));
+                    output = cryptoTransform.TransformFinalBlock(deflateBytes, 0, (int)(stream.Length - range));
+                    CommandSerializer.decryptedStream.Write(output, 0, output.Length);
 
                     // Prepare the dataStream for the next reader.
                     dataStream = CommandSerializer.decryptedStream;
-                    PaneToken.IncreaseReference(dataStream, 0L);
+                    dataStream.Position = 0L;
                     resultStream = CommandSerializer.decryptedStream;
                 }
 
@@ -191,21 +191,21 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                     if (CommandSerializer.decompressedStream == null)
                     {
                         if (CommandSerializer.decompressedInitialCapacity == int.MinValue)
-                            GroupSet.IncreaseReference(CommandSerializer.decompressedStream, (int)PcitureToken.IncreaseReference(dataStream) * 2);
+                            CommandSerializer.decompressedStream.Capacity = (int)dataStream.Length * 2;
                         else
-                            GroupSet.IncreaseReference(CommandSerializer.decompressedStream, CommandSerializer.decompressedInitialCapacity);
+                            CommandSerializer.decompressedStream.Capacity = CommandSerializer.decompressedInitialCapacity;
                     }
-                    PaneToken.IncreaseReference(CommandSerializer.decompressedStream, 0L);
-                    generator = IconResolver.IncreaseReference(dataStream, CompressionMode.Decompress);
+                    CommandSerializer.decompressedStream.Position = 0L;
+                    generator = new DeflateStream(dataStream, CompressionMode.Decompress);
 
                     bufferLength = 1000;
-                    Content = AssemblyInvoker.IncreaseReference(bufferLength);
+                    Content = new byte[bufferLength];
                     do
                     {
-                        bytesRead2 = PageInvoker.IncreaseReference(generator, Content, 0, bufferLength);
+                        bytesRead2 = generator.Read(Content, 0, bufferLength);
                         if (bytesRead2 > 0)
                         {
-                            TemplateToken.IncreaseReference(CommandSerializer.decompressedStream, Content, 0, bytesRead2);
+                            CommandSerializer.decompressedStream.Write(Content, 0, bytesRead2);
                         }
                     } while (bytesRead2 >= bufferLength);
 
@@ -214,12 +214,12 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
                 if (resultStream != null)
                 {
-                    return StubManager.IncreaseReference(resultStream);
+                    return resultStream.ToArray();
                 }
 
-                bytes = AssemblyInvoker.IncreaseReference(
-                      (int)(PcitureToken.IncreaseReference(stream) - PackageResolver.IncreaseReference(stream)));
-                PageInvoker.IncreaseReference(stream, bytes, 0, (int)OptionsToken.IncreaseReference(bytes));
+                bytes = new byte[
+                      (int)(stream.Length - stream.Position)];
+                stream.Read(bytes, 0, bytes.Length);
                 return bytes;
             }
             catch (Exception ex)
@@ -245,12 +245,12 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
             try
             {
-                LegacyDisplayName = ClientEventArgs.IncreaseReference(assembly);
+                LegacyDisplayName = assembly.FullName;
 
-                CharPosition = ProcessLoader.IncreaseReference(LegacyDisplayName, ',');
+                CharPosition = LegacyDisplayName.IndexOf(',');
 
                 if (CharPosition >= 0)
-                    LegacyDisplayName = ContextService.IncreaseReference(LegacyDisplayName, 0, CharPosition);
+                    LegacyDisplayName = LegacyDisplayName.Substring(0, CharPosition);
 
                 return LegacyDisplayName;
             }
@@ -269,39 +269,39 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             {
                 try
                 {
-                    legcyDisplayName = ClientEventArgs.IncreaseReference(assembly);
-                    index = Bookmark.IncreaseReference(legcyDisplayName, "PublicKeyToken=");
+                    legcyDisplayName = assembly.FullName;
+                    index = legcyDisplayName.IndexOf("PublicKeyToken=");
                     if (index < 0)
                     {
-                        index = Bookmark.IncreaseReference(legcyDisplayName, "publickeytoken=");
+                        index = legcyDisplayName.IndexOf("publickeytoken=");
                     }
                     if (index >= 0)
                     {
                         //skip past "PublicKeyToken=" and check for a null signature.
                         index += 15;
-                        if (OutlineFactory.IncreaseReference(legcyDisplayName, index) == 'n' || OutlineFactory.IncreaseReference(legcyDisplayName, index) == 'N')
+                        if (legcyDisplayName[index] == 'n' || legcyDisplayName[index] == 'N')
                         {
-                            result = DockingPaneHelper.reason;
+                            result = null;
                         }
                         else
                         {
                             //the display name holds the publicKeyToken in string format; convert it to a byte array.
-                            number = ContextService.IncreaseReference(legcyDisplayName, index, 16);  //16 is length of publicKeyToken in string format.
-                            value = DialogLoader.IncreaseReference(number, NumberStyles.HexNumber);
-                            token = ConditionOptions.IncreaseReference(value);
-                            PaneSerializer.IncreaseReference(token);
+                            number = legcyDisplayName.Substring(index, 16);  //16 is length of publicKeyToken in string format.
+                            value = long.Parse(number, NumberStyles.HexNumber);
+                            token = BitConverter.GetBytes(value);
+                            Array.Reverse(token);
                             result = token;
                         }
                     }
                     else
                     {
-                        result = DockingPaneHelper.reason;
+                        result = null;
                     }
                 }
                 catch
                 {
                     //ignore any problems with the displayname.
-                    return DockingPaneHelper.reason;
+                    return null;
                 }
                 return result;
             }
