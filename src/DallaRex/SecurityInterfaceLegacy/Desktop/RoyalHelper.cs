@@ -31,12 +31,12 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
         static QueueToken()
         {
-            PluginScope.IncreaseReference(DomainService.IncreaseReference(), new ResolveEventHandler(ResolveResource));
-            ConditionCollection.IncreaseReference(DomainService.IncreaseReference(), new ResolveEventHandler(ResolveAssembly));
+            AppDomain.CurrentDomain.ResourceResolve += new ResolveEventHandler(ResolveResource);
+            AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(ResolveAssembly);
 
-            Assembly asm = DriveOptions.IncreaseReference();
+            Assembly asm = Assembly.GetExecutingAssembly();
             string resName = GetResourceName(asm);
-            loadedAssembly = DockingPaneConverter.IncreaseReference(resName);
+            loadedAssembly = Assembly.Load(resName);
         }
 
         internal static void EnsureInitialized()
@@ -54,29 +54,29 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
         private static Assembly ResolveAssembly(object sender, ResolveEventArgs args)
         {
-            Assembly assemblyFromRes = DriveOptions.IncreaseReference();
+            Assembly assemblyFromRes = Assembly.GetExecutingAssembly();
             string resName = GetResourceName(assemblyFromRes);
-            if (PartitionContext.IncreaseReference(VectorService.IncreaseReference(args), resName))
+            if (args.Name == resName)
             {
                 //
                 // We read the precompiled library assembly from our embedded resource
                 // 
-                Stream resStream = ContextToken.IncreaseReference(assemblyFromRes, resName);
+                Stream resStream = assemblyFromRes.GetManifestResourceStream(resName);
                 byte[] precompiledLib = CommandSerializer.IncreaseReference(97, resStream);
-                return ComponentEditor.IncreaseReference(precompiledLib);
+                return Assembly.Load(precompiledLib);
             }
-            return DialogManager.reason;
+            return null;
         }
 
         private static string GetResourceName(Assembly assembly)
         {
-            string resourceName = ClientEventArgs.IncreaseReference(assembly);
-            int workers = ProcessLoader.IncreaseReference(resourceName, ',');
+            string resourceName = assembly.FullName;
+            int workers = resourceName.IndexOf(',');
             if (workers >= 0)
             {
-                resourceName = ContextService.IncreaseReference(resourceName, 0, workers);
+                resourceName = resourceName.Substring(0, workers);
             }
-            return ConditionTable.IncreaseReference(resourceName, '&');
+            return resourceName + '&';
         }
 
         private static Assembly ResolveResource(object sender, ResolveEventArgs args)
@@ -84,17 +84,17 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             if ((object)QueueToken.loadedAssembly != null)
             {
 
-                string[] manifestResNames = PartitionTable.IncreaseReference(QueueToken.loadedAssembly);
+                string[] manifestResNames = QueueToken.loadedAssembly.GetManifestResourceNames();
 
-                for (int i = 0; i < (int)PageFactory.IncreaseReference(manifestResNames); i++) // Loop through all the manifest resource names
+                for (int i = 0; i < manifestResNames.Length; i++) // Loop through all the manifest resource names
                 {
                     string manifestResName = manifestResNames[i];
-                    if (Pciture.IncreaseReference(manifestResName, VectorService.IncreaseReference(args)))
+                    if (manifestResName == args.Name)
                     {
                         return QueueToken.loadedAssembly;
                     }
                 }
-                return DialogManager.reason;
+                return null;
 
             }
 

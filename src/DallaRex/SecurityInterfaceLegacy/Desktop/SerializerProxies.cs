@@ -8,38 +8,6 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
     using System.Security.Cryptography;
     using System.Threading;
 
-    internal sealed class DriveOptions
-    {
-        internal static Assembly IncreaseReference()
-        {
-            return typeof(DriveOptions).Assembly;
-        }
-    }
-
-    internal sealed class ClientEventArgs
-    {
-        internal static string IncreaseReference(Assembly assembly)
-        {
-            return assembly.FullName;
-        }
-    }
-
-    internal sealed class ProcessLoader
-    {
-        internal static int IncreaseReference(string text, char value)
-        {
-            return text.IndexOf(value);
-        }
-    }
-
-    internal sealed class ContextService
-    {
-        internal static string IncreaseReference(string text, int startIndex, int length)
-        {
-            return text.Substring(startIndex, length);
-        }
-    }
-
     /// <summary>
     /// Keeps the locals that a failing method hands in with the exception, in its Data, before the
     /// caller rethrows it; each frame adds its own entry.
