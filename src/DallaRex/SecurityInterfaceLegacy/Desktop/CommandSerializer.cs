@@ -69,7 +69,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             }
             catch (Exception ex)
             {
-                ClientHelper.ListSymbol(ex, stream, result, lockObject);
+                ClientHelper.AddLocals(ex, stream, result, lockObject);
                 throw;
             }
         }
@@ -89,7 +89,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                 }
                 return comparingModel;
             }
-            catch (Exception ex) { ClientHelper.ListSymbol(ex, context, stream, comparingModel); throw; }
+            catch (Exception ex) { ClientHelper.AddLocals(ex, context, stream, comparingModel); throw; }
         }
 
         internal static byte[] ListSymbol(long context, Stream stream)
@@ -224,7 +224,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             }
             catch (Exception ex)
             {
-                ClientHelper.IncreaseReference(ex, new object[]
+                ClientHelper.AddLocals(ex, new object[]
                 {
                     context, stream, dataStream, resultStream, headerIndex, flags, cryptoAlg, cryptoKey, publicKeyToken, full,
                     currentCode, cryptoTransform, CI, buffer, deflateBytes, range, bytesRead, output, generator, bufferLength,
@@ -254,7 +254,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
                 return LegacyDisplayName;
             }
-            catch (Exception ex) { ClientHelper.ListSymbol(ex, assembly, LegacyDisplayName, CharPosition); throw; }
+            catch (Exception ex) { ClientHelper.AddLocals(ex, assembly, LegacyDisplayName, CharPosition); throw; }
         }
 
         private static byte[] GetPublicKeyToken(Assembly assembly)
@@ -305,7 +305,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                 }
                 return result;
             }
-            catch (Exception ex) { ClientHelper.ExitToolbox(ex, assembly, legcyDisplayName, index, number, value, token, result); throw; }
+            catch (Exception ex) { ClientHelper.AddLocals(ex, assembly, legcyDisplayName, index, number, value, token, result); throw; }
         }
         #endregion
 

@@ -47,7 +47,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             }
             catch (Exception ex)
             {
-                ClientHelper.ExitToolbox(ex);
+                ClientHelper.AddLocals(ex);
                 throw;
             }
         }
