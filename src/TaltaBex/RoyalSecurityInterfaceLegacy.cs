@@ -8,7 +8,7 @@ namespace TaltaBex
 
     public class RoyalSecurityInterfaceLegacy : RoyalSecurityInterfaceBase
     {
-        private readonly string staticKey = ConnectionSet.IncreaseReference(78);
+        private readonly string staticKey = ConnectionSet.ReadString(78);
 
         /// <summary>
         /// Encrypt a string using the supplied key.
@@ -28,14 +28,14 @@ namespace TaltaBex
 
             this.ValidatePassword(text);
 
-            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.IncreaseReference(0));
+            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.ReadInt32(0));
             byte[] array = Encoding.UTF8.GetBytes(decryptedValue);
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(4)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(4)))
                 {
-                    memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.IncreaseReference(8), rfc2898DeriveBytes.Salt.Length);
-                    cryptoStream.Write(array, AssemblyList.IncreaseReference(12), array.Length);
+                    memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.ReadInt32(8), rfc2898DeriveBytes.Salt.Length);
+                    cryptoStream.Write(array, AssemblyList.ReadInt32(12), array.Length);
                     cryptoStream.FlushFinalBlock();
                     return Convert.ToBase64String(memoryStream.ToArray());
                 }
@@ -60,13 +60,13 @@ namespace TaltaBex
 
             this.ValidatePassword(text);
 
-            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.IncreaseReference(16));
+            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.ReadInt32(16));
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(20)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(20)))
                 {
-                    memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.IncreaseReference(24), rfc2898DeriveBytes.Salt.Length);
-                    cryptoStream.Write(decryptedValue, AssemblyList.IncreaseReference(28), decryptedValue.Length);
+                    memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.ReadInt32(24), rfc2898DeriveBytes.Salt.Length);
+                    cryptoStream.Write(decryptedValue, AssemblyList.ReadInt32(28), decryptedValue.Length);
                     cryptoStream.FlushFinalBlock();
                     return memoryStream.ToArray();
                 }
@@ -94,9 +94,9 @@ namespace TaltaBex
             byte[] array = this.GetEncryptedBytes(encryptedValue);
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(array))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(32)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(array))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(32)))
                 {
-                    cryptoStream.Write(array, AssemblyList.IncreaseReference(36), array.Length - AssemblyList.IncreaseReference(40));
+                    cryptoStream.Write(array, AssemblyList.ReadInt32(36), array.Length - AssemblyList.ReadInt32(40));
                     cryptoStream.FlushFinalBlock();
                     return Encoding.UTF8.GetString(memoryStream.ToArray());
                 }
@@ -123,9 +123,9 @@ namespace TaltaBex
 
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(encryptedValue))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.IncreaseReference(44)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(encryptedValue))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(44)))
                 {
-                    cryptoStream.Write(encryptedValue, AssemblyList.IncreaseReference(48), encryptedValue.Length - AssemblyList.IncreaseReference(52));
+                    cryptoStream.Write(encryptedValue, AssemblyList.ReadInt32(48), encryptedValue.Length - AssemblyList.ReadInt32(52));
                     cryptoStream.FlushFinalBlock();
                     return memoryStream.ToArray();
                 }
@@ -143,7 +143,7 @@ namespace TaltaBex
             if (password == null)
                 password = string.Empty;
             byte[] bytes = Encoding.UTF8.GetBytes(password);
-            return BitConverter.ToString(SHA256.Create().ComputeHash(bytes)).Replace(ConnectionSet.IncreaseReference(1), "");
+            return BitConverter.ToString(SHA256.Create().ComputeHash(bytes)).Replace(ConnectionSet.ReadString(1), "");
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace TaltaBex
 
             var passwordCheck = this.GetPasswordCheck(document);
 
-            var result = AssemblyList.IncreaseReference(56) != 0;
+            var result = AssemblyList.ReadInt32(56) != 0;
             if (document.PasswordHash == passwordHash || document.PasswordHash == legacyPasswordHash)
             {
                 result = this.IsPasswordCheckValid(passwordCheck, password);
@@ -191,8 +191,8 @@ namespace TaltaBex
 
         private byte[] GetSalt(byte[] encryptedValue)
         {
-            byte[] array = new byte[AssemblyList.IncreaseReference(60)];
-            for (int i = AssemblyList.IncreaseReference(64); i < array.Length; i += AssemblyList.IncreaseReference(68))
+            byte[] array = new byte[AssemblyList.ReadInt32(60)];
+            for (int i = AssemblyList.ReadInt32(64); i < array.Length; i += AssemblyList.ReadInt32(68))
             {
                 array[i] = encryptedValue[i];
             }
@@ -203,9 +203,9 @@ namespace TaltaBex
         private byte[] GetEncryptedBytes(string encryptedValue)
         {
             byte[] array = Convert.FromBase64String(encryptedValue);
-            if (array.Length < AssemblyList.IncreaseReference(72))
+            if (array.Length < AssemblyList.ReadInt32(72))
             {
-                throw new ArgumentException(ConnectionSet.IncreaseReference(4));
+                throw new ArgumentException(ConnectionSet.ReadString(4));
             }
 
             return array;
@@ -215,7 +215,7 @@ namespace TaltaBex
         {
             if (string.IsNullOrEmpty(password))
             {
-                throw new ArgumentException(ConnectionSet.IncreaseReference(43));
+                throw new ArgumentException(ConnectionSet.ReadString(43));
             }
         }
 
@@ -223,8 +223,8 @@ namespace TaltaBex
         {
             Rijndael rijndael = Rijndael.Create();
 
-            rijndael.Key = password.GetBytes(rijndael.KeySize / AssemblyList.IncreaseReference(76));
-            rijndael.IV = password.GetBytes(rijndael.BlockSize / AssemblyList.IncreaseReference(80));
+            rijndael.Key = password.GetBytes(rijndael.KeySize / AssemblyList.ReadInt32(76));
+            rijndael.IV = password.GetBytes(rijndael.BlockSize / AssemblyList.ReadInt32(80));
             return rijndael;
         }
 
@@ -239,7 +239,7 @@ namespace TaltaBex
             if (password == null)
                 password = string.Empty;
             byte[] buffer = Encoding.Unicode.GetBytes(password);
-            return BitConverter.ToString(SHA256.Create().ComputeHash(buffer)).Replace(ConnectionSet.IncreaseReference(1), "");
+            return BitConverter.ToString(SHA256.Create().ComputeHash(buffer)).Replace(ConnectionSet.ReadString(1), "");
         }
 
         #endregion

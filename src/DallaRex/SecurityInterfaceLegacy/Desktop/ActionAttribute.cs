@@ -5,11 +5,11 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
     /// </summary>
     internal sealed class ActionAttribute
     {
-        internal byte[] reason;
+        internal byte[] data;
 
         internal ActionAttribute(byte[] data)
         {
-            this.reason = data;
+            this.data = data;
         }
     }
 }

@@ -10,13 +10,13 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
     /// </summary>
     internal sealed class AssemblyList
     {
-        internal static readonly byte[] reason;
+        internal static readonly byte[] data;
 
         internal readonly int x;
 
         static AssemblyList()
         {
-            if (reason == null)
+            if (data == null)
             {
                 string resourceName = "RGFsbGFSZXguU2VjdXJpdHlJbnRlcmZhY2VMZWdhY3kuRGVza3RvcC5Bc3NlbWJseUxpc3Q=";
                 byte[] bytes = System.Convert.FromBase64String(resourceName);
@@ -25,7 +25,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                 // the lookup.
                 Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
 
-                reason = CommandSerializer.IncreaseReference(0x61L, resourceStream);
+                data = CommandSerializer.Unpack(0x61L, resourceStream);
             }
         }
 
@@ -37,24 +37,24 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         /// The four number readers take four or eight bytes at offset in the machine's byte order.
         /// An offset too close to the end throws.
         /// </summary>
-        internal static int IncreaseReference(int offset)
+        internal static int ReadInt32(int offset)
         {
-            return System.BitConverter.ToInt32(AssemblyList.reason, offset);
+            return System.BitConverter.ToInt32(AssemblyList.data, offset);
         }
 
-        internal static long ax(int offset)
+        internal static long ReadInt64(int offset)
         {
-            return System.BitConverter.ToInt64(AssemblyList.reason, offset);
+            return System.BitConverter.ToInt64(AssemblyList.data, offset);
         }
 
-        internal static float ay(int offset)
+        internal static float ReadSingle(int offset)
         {
-            return System.BitConverter.ToSingle(AssemblyList.reason, offset);
+            return System.BitConverter.ToSingle(AssemblyList.data, offset);
         }
 
-        internal static double az(int offset)
+        internal static double ReadDouble(int offset)
         {
-            return System.BitConverter.ToDouble(AssemblyList.reason, offset);
+            return System.BitConverter.ToDouble(AssemblyList.data, offset);
         }
 
         /// <summary>
@@ -62,33 +62,33 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         /// it and the next byte give 14 bits, so 0x81 0x02 is 258. With top bits 11, four bytes
         /// give 30 bits. The copy starts just after the prefix.
         /// </summary>
-        internal static void IncreaseReference(System.Array destination, int offset)
+        internal static void CopyBytes(System.Array destination, int offset)
         {
             int length = 0;
-            if ((AssemblyList.reason[offset] & 0x80) == 0)
+            if ((AssemblyList.data[offset] & 0x80) == 0)
             {
-                length = AssemblyList.reason[offset];
+                length = AssemblyList.data[offset];
                 offset++;
             }
-            else if ((AssemblyList.reason[offset] & 0x40) == 0)
+            else if ((AssemblyList.data[offset] & 0x40) == 0)
             {
-                length = (AssemblyList.reason[offset] & ~0x80) << 8;
-                length |= AssemblyList.reason[offset + 1];
+                length = (AssemblyList.data[offset] & ~0x80) << 8;
+                length |= AssemblyList.data[offset + 1];
                 offset += 2;
             }
             else
             {
-                length = (AssemblyList.reason[offset] & ~0xC0) << 24;
-                length |= AssemblyList.reason[offset + 1] << 16;
-                length |= AssemblyList.reason[offset + 2] << 8;
-                length |= AssemblyList.reason[offset + 3];
+                length = (AssemblyList.data[offset] & ~0xC0) << 24;
+                length |= AssemblyList.data[offset + 1] << 16;
+                length |= AssemblyList.data[offset + 2] << 8;
+                length |= AssemblyList.data[offset + 3];
                 offset += 4;
             }
             // A zero length leaves destination untouched, and destination must hold at least
             // length bytes.
             if (length < 1)
                 return;
-            System.Buffer.BlockCopy((System.Array)AssemblyList.reason, offset, destination, 0, length);
+            System.Buffer.BlockCopy((System.Array)AssemblyList.data, offset, destination, 0, length);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
         #region Static methods
 
-        internal static byte[] IncreaseReference(Stream stream)
+        internal static byte[] UnpackSynchronized(Stream stream)
         {
             byte[] result = default(byte[]);
             object lockObject = default(object);
@@ -59,7 +59,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
                 try
                 {
-                    result = CommandSerializer.ListSymbol(97L, stream);
+                    result = CommandSerializer.UnpackCore(97L, stream);
                 }
                 finally
                 {
@@ -74,25 +74,25 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             }
         }
 
-        internal static byte[] IncreaseReference(long context, Stream stream)
+        internal static byte[] Unpack(long context, Stream stream)
         {
             byte[] comparingModel = default(byte[]);
             try
             {
                 try
                 {
-                    comparingModel = CommandSerializer.IncreaseReference(stream);
+                    comparingModel = CommandSerializer.UnpackSynchronized(stream);
                 }
                 catch (HostProtectionException)
                 {
-                    comparingModel = CommandSerializer.ListSymbol(97L, stream);
+                    comparingModel = CommandSerializer.UnpackCore(97L, stream);
                 }
                 return comparingModel;
             }
             catch (Exception ex) { ClientHelper.AddLocals(ex, context, stream, comparingModel); throw; }
         }
 
-        internal static byte[] ListSymbol(long context, Stream stream)
+        internal static byte[] UnpackCore(long context, Stream stream)
         {
             Stream dataStream = default(Stream);
             MemoryStream resultStream = default(MemoryStream);

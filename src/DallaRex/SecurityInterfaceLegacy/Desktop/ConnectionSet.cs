@@ -7,18 +7,18 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 {
     internal sealed class ConnectionSet
     {
-        internal static readonly byte[] reason;
+        internal static readonly byte[] data;
 
         static ConnectionSet()
         {
-            if (reason is null)
+            if (data is null)
             {
                 string resourceName = "RGFsbGFSZXguU2VjdXJpdHlJbnRlcmZhY2VMZWdhY3kuRGVza3RvcC5Db25uZWN0aW9uU2V0";
                 byte[] bytes = Convert.FromBase64String(resourceName);
                 resourceName = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
                 Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
 
-                reason = CommandSerializer.IncreaseReference(97L, resourceStream);
+                data = CommandSerializer.Unpack(97L, resourceStream);
             }
         }
 
@@ -30,26 +30,26 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         /// Uses the same length prefix as AssemblyList: one, two or four bytes, chosen by the top
         /// two bits of the first byte.
         /// </summary>
-        internal static string IncreaseReference(int offset)
+        internal static string ReadString(int offset)
         {
             int length = 0;
-            if ((ConnectionSet.reason[offset] & 0x80) == 0)
+            if ((ConnectionSet.data[offset] & 0x80) == 0)
             {
-                length = ConnectionSet.reason[offset];
+                length = ConnectionSet.data[offset];
                 offset += 1;
             }
-            else if ((ConnectionSet.reason[offset] & 0x40) == 0)
+            else if ((ConnectionSet.data[offset] & 0x40) == 0)
             {
-                length = (ConnectionSet.reason[offset] & ~0x80) << 8;
-                length |= ConnectionSet.reason[offset + 1];
+                length = (ConnectionSet.data[offset] & ~0x80) << 8;
+                length |= ConnectionSet.data[offset + 1];
                 offset += 2;
             }
             else
             {
-                length = (ConnectionSet.reason[offset] & ~0xC0) << 24;
-                length |= ConnectionSet.reason[offset + 1] << 16;
-                length |= ConnectionSet.reason[offset + 2] << 8;
-                length |= ConnectionSet.reason[offset + 3];
+                length = (ConnectionSet.data[offset] & ~0xC0) << 24;
+                length |= ConnectionSet.data[offset + 1] << 16;
+                length |= ConnectionSet.data[offset + 2] << 8;
+                length |= ConnectionSet.data[offset + 3];
                 offset += 4;
             }
 
@@ -61,7 +61,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
             // The length counts bytes, not characters. UTF-16 needs two bytes per character here,
             // so length 10 gives five characters.
-            string text = Encoding.Unicode.GetString(ConnectionSet.reason, offset, length);
+            string text = Encoding.Unicode.GetString(ConnectionSet.data, offset, length);
             // Interning returns one shared instance for equal text across repeated lookups.
             return string.Intern(text);
         }

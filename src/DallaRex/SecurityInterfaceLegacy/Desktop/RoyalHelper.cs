@@ -9,20 +9,20 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
     internal sealed class ServerEditor
     {
-        internal static string Text1279 = ConnectionSet.IncreaseReference(1279);
-        internal static string Text1411 = ConnectionSet.IncreaseReference(1411);
-        internal static string Text1480 = ConnectionSet.IncreaseReference(1480);
-        internal static string Text1762 = ConnectionSet.IncreaseReference(1762);
-        internal static string Text1793 = ConnectionSet.IncreaseReference(1793);
-        internal static string Text1852 = ConnectionSet.IncreaseReference(1852);
-        internal static string Text1923 = ConnectionSet.IncreaseReference(1923);
-        internal static string Text544 = ConnectionSet.IncreaseReference(544);
-        internal static string Text1936 = ConnectionSet.IncreaseReference(1936);
-        internal static string Text1947 = ConnectionSet.IncreaseReference(1947);
-        internal static string Text2010 = ConnectionSet.IncreaseReference(2010);
-        internal static string Text2083 = ConnectionSet.IncreaseReference(2083);
-        internal static string Text2092 = ConnectionSet.IncreaseReference(2092);
-        internal static string Text2153 = ConnectionSet.IncreaseReference(2153);
+        internal static string Text1279 = ConnectionSet.ReadString(1279);
+        internal static string Text1411 = ConnectionSet.ReadString(1411);
+        internal static string Text1480 = ConnectionSet.ReadString(1480);
+        internal static string Text1762 = ConnectionSet.ReadString(1762);
+        internal static string Text1793 = ConnectionSet.ReadString(1793);
+        internal static string Text1852 = ConnectionSet.ReadString(1852);
+        internal static string Text1923 = ConnectionSet.ReadString(1923);
+        internal static string Text544 = ConnectionSet.ReadString(544);
+        internal static string Text1936 = ConnectionSet.ReadString(1936);
+        internal static string Text1947 = ConnectionSet.ReadString(1947);
+        internal static string Text2010 = ConnectionSet.ReadString(2010);
+        internal static string Text2083 = ConnectionSet.ReadString(2083);
+        internal static string Text2092 = ConnectionSet.ReadString(2092);
+        internal static string Text2153 = ConnectionSet.ReadString(2153);
     }
 
     internal sealed class QueueToken
@@ -62,7 +62,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                 // We read the precompiled library assembly from our embedded resource
                 // 
                 Stream resStream = assemblyFromRes.GetManifestResourceStream(resName);
-                byte[] precompiledLib = CommandSerializer.IncreaseReference(97, resStream);
+                byte[] precompiledLib = CommandSerializer.Unpack(97, resStream);
                 return Assembly.Load(precompiledLib);
             }
             return null;
@@ -115,8 +115,8 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         public string Text3;
         static DriveEditor()
         {
-            globalOption1 = AssemblyList.IncreaseReference(964) != 0;
-            globalOption2 = AssemblyList.IncreaseReference(968) != 0;
+            globalOption1 = AssemblyList.ReadInt32(964) != 0;
+            globalOption2 = AssemblyList.ReadInt32(968) != 0;
         }
         public bool Success
         {
@@ -214,7 +214,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         internal bool enabled;
         internal MenuSettings(System.Diagnostics.Process process, Exception ex)
         {
-            enabled = AssemblyList.IncreaseReference(972) != 0;
+            enabled = AssemblyList.ReadInt32(972) != 0;
             this.process = process;
             error = ex;
         }
