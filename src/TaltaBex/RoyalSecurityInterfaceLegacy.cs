@@ -24,18 +24,18 @@ namespace TaltaBex
                 return string.Empty;
             }
 
-            string text = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
+            string password = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
 
-            this.ValidatePassword(text);
+            this.ValidatePassword(password);
 
-            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.ReadInt32(0));
-            byte[] array = Encoding.UTF8.GetBytes(decryptedValue);
+            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(password, AssemblyList.ReadInt32(0));
+            byte[] decryptedBytes = Encoding.UTF8.GetBytes(decryptedValue);
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(4)))
                 {
                     memoryStream.Write(rfc2898DeriveBytes.Salt, AssemblyList.ReadInt32(8), rfc2898DeriveBytes.Salt.Length);
-                    cryptoStream.Write(array, AssemblyList.ReadInt32(12), array.Length);
+                    cryptoStream.Write(decryptedBytes, AssemblyList.ReadInt32(12), decryptedBytes.Length);
                     cryptoStream.FlushFinalBlock();
                     return Convert.ToBase64String(memoryStream.ToArray());
                 }
@@ -56,11 +56,11 @@ namespace TaltaBex
                 return decryptedValue;
             }
 
-            string text = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
+            string password = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
 
-            this.ValidatePassword(text);
+            this.ValidatePassword(password);
 
-            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(text, AssemblyList.ReadInt32(16));
+            Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes(password, AssemblyList.ReadInt32(16));
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(rfc2898DeriveBytes).CreateEncryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(20)))
@@ -87,16 +87,16 @@ namespace TaltaBex
                 return string.Empty;
             }
 
-            string text = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
+            string password = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
 
-            this.ValidatePassword(text);
+            this.ValidatePassword(password);
 
-            byte[] array = this.GetEncryptedBytes(encryptedValue);
+            byte[] encryptedBytes = this.GetEncryptedBytes(encryptedValue);
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(array))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(32)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(password, this.GetSalt(encryptedBytes))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(32)))
                 {
-                    cryptoStream.Write(array, AssemblyList.ReadInt32(36), array.Length - AssemblyList.ReadInt32(40));
+                    cryptoStream.Write(encryptedBytes, AssemblyList.ReadInt32(36), encryptedBytes.Length - AssemblyList.ReadInt32(40));
                     cryptoStream.FlushFinalBlock();
                     return Encoding.UTF8.GetString(memoryStream.ToArray());
                 }
@@ -117,13 +117,13 @@ namespace TaltaBex
                 return encryptedValue;
             }
 
-            string text = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
+            string password = this.GetEncryptionPassword(useStaticKey, passwordOrEmptyForStaticKey);
 
-            this.ValidatePassword(text);
+            this.ValidatePassword(password);
 
             using (MemoryStream memoryStream = new MemoryStream())
             {
-                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(text, this.GetSalt(encryptedValue))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(44)))
+                using (CryptoStream cryptoStream = new CryptoStream(memoryStream, this.CreateRijndael(new Rfc2898DeriveBytes(password, this.GetSalt(encryptedValue))).CreateDecryptor(), (CryptoStreamMode)AssemblyList.ReadInt32(44)))
                 {
                     cryptoStream.Write(encryptedValue, AssemblyList.ReadInt32(48), encryptedValue.Length - AssemblyList.ReadInt32(52));
                     cryptoStream.FlushFinalBlock();
@@ -179,36 +179,36 @@ namespace TaltaBex
         #region Private Methods
         private string GetEncryptionPassword(bool useStaticKey, string passwordOrEmptyForStaticKey)
         {
-            string text = string.Empty;
+            string password = string.Empty;
 
             if (useStaticKey)
-                text = this.staticKey;
+                password = this.staticKey;
             else if (passwordOrEmptyForStaticKey != null)
-                text = passwordOrEmptyForStaticKey;
+                password = passwordOrEmptyForStaticKey;
 
-            return text;
+            return password;
         }
 
         private byte[] GetSalt(byte[] encryptedValue)
         {
-            byte[] array = new byte[AssemblyList.ReadInt32(60)];
-            for (int i = AssemblyList.ReadInt32(64); i < array.Length; i += AssemblyList.ReadInt32(68))
+            byte[] salt = new byte[AssemblyList.ReadInt32(60)];
+            for (int i = AssemblyList.ReadInt32(64); i < salt.Length; i += AssemblyList.ReadInt32(68))
             {
-                array[i] = encryptedValue[i];
+                salt[i] = encryptedValue[i];
             }
 
-            return array;
+            return salt;
         }
 
         private byte[] GetEncryptedBytes(string encryptedValue)
         {
-            byte[] array = Convert.FromBase64String(encryptedValue);
-            if (array.Length < AssemblyList.ReadInt32(72))
+            byte[] encryptedBytes = Convert.FromBase64String(encryptedValue);
+            if (encryptedBytes.Length < AssemblyList.ReadInt32(72))
             {
                 throw new ArgumentException(ConnectionSet.ReadString(4));
             }
 
-            return array;
+            return encryptedBytes;
         }
 
         private void ValidatePassword(string password)

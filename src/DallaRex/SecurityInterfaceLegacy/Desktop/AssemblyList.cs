@@ -88,7 +88,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             // length bytes.
             if (length < 1)
                 return;
-            System.Buffer.BlockCopy((System.Array)AssemblyList.data, offset, destination, 0, length);
+            System.Buffer.BlockCopy(AssemblyList.data, offset, destination, 0, length);
         }
     }
 }

@@ -76,20 +76,20 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
         internal static byte[] Unpack(long context, Stream stream)
         {
-            byte[] comparingModel = default(byte[]);
+            byte[] result = default(byte[]);
             try
             {
                 try
                 {
-                    comparingModel = CommandSerializer.UnpackSynchronized(stream);
+                    result = CommandSerializer.UnpackSynchronized(stream);
                 }
                 catch (HostProtectionException)
                 {
-                    comparingModel = CommandSerializer.UnpackCore(97L, stream);
+                    result = CommandSerializer.UnpackCore(97L, stream);
                 }
-                return comparingModel;
+                return result;
             }
-            catch (Exception ex) { ClientHelper.AddLocals(ex, context, stream, comparingModel); throw; }
+            catch (Exception ex) { ClientHelper.AddLocals(ex, context, stream, result); throw; }
         }
 
         internal static byte[] UnpackCore(long context, Stream stream)
@@ -100,22 +100,21 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             ushort flags = default(ushort);
             DESCryptoServiceProvider cryptoAlg = default(DESCryptoServiceProvider);
             byte[] cryptoKey = default(byte[]);
-            byte[] publicKeyToken = default(byte[]);
-            bool full = default(bool);
+            byte[] iv = default(byte[]);
+            bool allZero = default(bool);
             byte currentCode = default(byte);
             ICryptoTransform cryptoTransform = default(ICryptoTransform);
-            int CI = default(int);
-            byte[] buffer = default(byte[]);
-            byte[] deflateBytes = default(byte[]);
-            int range = default(int);
+            int inputBlockSize = default(int);
+            byte[] outputBlock = default(byte[]);
+            byte[] inputBlock = default(byte[]);
+            int position = default(int);
             int bytesRead = default(int);
             byte[] output = default(byte[]);
-            DeflateStream generator = default(DeflateStream);
+            DeflateStream deflateStream = default(DeflateStream);
             int bufferLength = default(int);
             int bytesRead2 = default(int);
             byte[] Content = default(byte[]);
             byte[] bytes = default(byte[]);
-            byte[] source = default(byte[]);
             int i = default(int);
 
             try
@@ -138,24 +137,23 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                     cryptoAlg.Key = cryptoKey;
 
                     // The initialization vector is stored in the data as well.
-                    publicKeyToken = new byte[8];
-                    stream.Read(publicKeyToken, 0, 8);
-                    full = true;
-                    source = publicKeyToken;
-                    for (i = 0; i < source.Length; i++)
+                    iv = new byte[8];
+                    stream.Read(iv, 0, 8);
+                    allZero = true;
+                    for (i = 0; i < iv.Length; i++)
                     {
-                        currentCode = source[i];
+                        currentCode = iv[i];
                         if (currentCode != 0)
                         {
-                            full = false; break;
+                            allZero = false; break;
                         }
                     }
-                    if (full)
+                    if (allZero)
                     {
                         // An empty vector falls back to the assembly's public key token.
-                        publicKeyToken = CommandSerializer.GetPublicKeyToken(Assembly.GetExecutingAssembly());
+                        iv = CommandSerializer.GetPublicKeyToken(Assembly.GetExecutingAssembly());
                     }
-                    cryptoAlg.IV = publicKeyToken;
+                    cryptoAlg.IV = iv;
 
                     if (CommandSerializer.decryptedStream == null)
                     {
@@ -166,18 +164,18 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                     }
                     CommandSerializer.decryptedStream.Position = 0L;
                     cryptoTransform = cryptoAlg.CreateDecryptor();
-                    CI = cryptoTransform.InputBlockSize;
-                    buffer = new byte[cryptoTransform.OutputBlockSize];
-                    deflateBytes = new byte[cryptoTransform.InputBlockSize];
+                    inputBlockSize = cryptoTransform.InputBlockSize;
+                    outputBlock = new byte[cryptoTransform.OutputBlockSize];
+                    inputBlock = new byte[cryptoTransform.InputBlockSize];
 
-                    for (range = (int)stream.Position; (range + CI) < stream.Length; range += CI)
+                    for (position = (int)stream.Position; (position + inputBlockSize) < stream.Length; position += inputBlockSize)
                     {
-                        stream.Read(deflateBytes, 0, CI);
-                        bytesRead = cryptoTransform.TransformBlock(deflateBytes, 0, CI, buffer, 0);
-                        CommandSerializer.decryptedStream.Write(buffer, 0, bytesRead);
+                        stream.Read(inputBlock, 0, inputBlockSize);
+                        bytesRead = cryptoTransform.TransformBlock(inputBlock, 0, inputBlockSize, outputBlock, 0);
+                        CommandSerializer.decryptedStream.Write(outputBlock, 0, bytesRead);
                     }
-                    stream.Read(deflateBytes, 0, (int)(stream.Length - range));
-                    output = cryptoTransform.TransformFinalBlock(deflateBytes, 0, (int)(stream.Length - range));
+                    stream.Read(inputBlock, 0, (int)(stream.Length - position));
+                    output = cryptoTransform.TransformFinalBlock(inputBlock, 0, (int)(stream.Length - position));
                     CommandSerializer.decryptedStream.Write(output, 0, output.Length);
 
                     // Prepare the dataStream for the next reader.
@@ -196,13 +194,13 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                             CommandSerializer.decompressedStream.Capacity = CommandSerializer.decompressedInitialCapacity;
                     }
                     CommandSerializer.decompressedStream.Position = 0L;
-                    generator = new DeflateStream(dataStream, CompressionMode.Decompress);
+                    deflateStream = new DeflateStream(dataStream, CompressionMode.Decompress);
 
                     bufferLength = 1000;
                     Content = new byte[bufferLength];
                     do
                     {
-                        bytesRead2 = generator.Read(Content, 0, bufferLength);
+                        bytesRead2 = deflateStream.Read(Content, 0, bufferLength);
                         if (bytesRead2 > 0)
                         {
                             CommandSerializer.decompressedStream.Write(Content, 0, bytesRead2);
@@ -226,9 +224,9 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             {
                 ClientHelper.AddLocals(ex, new object[]
                 {
-                    context, stream, dataStream, resultStream, headerIndex, flags, cryptoAlg, cryptoKey, publicKeyToken, full,
-                    currentCode, cryptoTransform, CI, buffer, deflateBytes, range, bytesRead, output, generator, bufferLength,
-                    bytesRead2, Content, bytes, source, i
+                    context, stream, dataStream, resultStream, headerIndex, flags, cryptoAlg, cryptoKey, iv, allZero,
+                    currentCode, cryptoTransform, inputBlockSize, outputBlock, inputBlock, position, bytesRead, output, deflateStream, bufferLength,
+                    bytesRead2, Content, bytes, i
                 });
                 throw;
             }
@@ -259,7 +257,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
 
         private static byte[] GetPublicKeyToken(Assembly assembly)
         {
-            string legcyDisplayName = default(string);
+            string legacyDisplayName = default(string);
             int index = default(int);
             string number = default(string);
             long value = default(long);
@@ -269,24 +267,24 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
             {
                 try
                 {
-                    legcyDisplayName = assembly.FullName;
-                    index = legcyDisplayName.IndexOf("PublicKeyToken=");
+                    legacyDisplayName = assembly.FullName;
+                    index = legacyDisplayName.IndexOf("PublicKeyToken=");
                     if (index < 0)
                     {
-                        index = legcyDisplayName.IndexOf("publickeytoken=");
+                        index = legacyDisplayName.IndexOf("publickeytoken=");
                     }
                     if (index >= 0)
                     {
                         //skip past "PublicKeyToken=" and check for a null signature.
                         index += 15;
-                        if (legcyDisplayName[index] == 'n' || legcyDisplayName[index] == 'N')
+                        if (legacyDisplayName[index] == 'n' || legacyDisplayName[index] == 'N')
                         {
                             result = null;
                         }
                         else
                         {
                             //the display name holds the publicKeyToken in string format; convert it to a byte array.
-                            number = legcyDisplayName.Substring(index, 16);  //16 is length of publicKeyToken in string format.
+                            number = legacyDisplayName.Substring(index, 16);  //16 is length of publicKeyToken in string format.
                             value = long.Parse(number, NumberStyles.HexNumber);
                             token = BitConverter.GetBytes(value);
                             Array.Reverse(token);
@@ -305,7 +303,7 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
                 }
                 return result;
             }
-            catch (Exception ex) { ClientHelper.AddLocals(ex, assembly, legcyDisplayName, index, number, value, token, result); throw; }
+            catch (Exception ex) { ClientHelper.AddLocals(ex, assembly, legacyDisplayName, index, number, value, token, result); throw; }
         }
         #endregion
 

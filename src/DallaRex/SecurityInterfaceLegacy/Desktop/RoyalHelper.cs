@@ -71,17 +71,17 @@ namespace DallaRex.SecurityInterfaceLegacy.Desktop
         private static string GetResourceName(Assembly assembly)
         {
             string resourceName = assembly.FullName;
-            int workers = resourceName.IndexOf(',');
-            if (workers >= 0)
+            int commaIndex = resourceName.IndexOf(',');
+            if (commaIndex >= 0)
             {
-                resourceName = resourceName.Substring(0, workers);
+                resourceName = resourceName.Substring(0, commaIndex);
             }
             return resourceName + '&';
         }
 
         private static Assembly ResolveResource(object sender, ResolveEventArgs args)
         {
-            if ((object)QueueToken.loadedAssembly != null)
+            if (QueueToken.loadedAssembly != null)
             {
 
                 string[] manifestResNames = QueueToken.loadedAssembly.GetManifestResourceNames();
